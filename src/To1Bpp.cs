@@ -6,7 +6,7 @@ using System.Drawing.Imaging;
 
 namespace Camera
 {
-    class To1Bpp
+    public class To1Bpp
     {
 
         /// <summary>
@@ -27,7 +27,7 @@ namespace Camera
             int stride = lData.Stride;//= Width * PixelBit 注 ：1字节 = 8bit
             // Threshold is recomputed from the red channel of this frame before any pixel is
             // changed.
-            means = getThreshold(lDatas, bmp.Height * stride);
+            means = getThreshold(lDatas, bmp.Width, bmp.Height, stride);
 
             for (int y = 0; y < bmp.Height; y++)
             {
@@ -98,7 +98,7 @@ namespace Camera
 				}
 				// Each row starts at its own stride offset, which can exceed the packed row
 				// length.
-				Marshal.Copy(values, 0, (IntPtr)((int)data1.Scan0 + data1.Stride * y), values.Length);
+				Marshal.Copy(values, 0, (IntPtr)((long)data1.Scan0 + data1.Stride * y), values.Length);
             }
             #endregion
             image1.UnlockBits(data1);
@@ -175,7 +175,7 @@ namespace Camera
 						values[x / 8] |= (byte)(0x80 >> (x % 8));
 					}
 				}
-				Marshal.Copy(values, 0, (IntPtr)((int)data1.Scan0 + data1.Stride * y), values.Length);
+				Marshal.Copy(values, 0, (IntPtr)((long)data1.Scan0 + data1.Stride * y), values.Length);
             }
             // The current frame becomes the reference for the next call; frames must keep the same
             // size and stride.
@@ -188,17 +188,20 @@ namespace Camera
         
         /// <summary>
         /// Iterative mean threshold on the red byte: split at the threshold, average both sides'
-        /// means, repeat until unchanged. Stepping by 3 ignores row padding.
+        /// means, repeat until unchanged. Each row starts at its stride, so row padding is skipped.
         /// </summary>
-        private  static int getThreshold(byte[] inPixels, int length)
+        private  static int getThreshold(byte[] inPixels, int width, int height, int stride)
         {
             int threshold = 127, beforThreshold = 0;
             List<int> listg = new List<int>();
 
-            for (int i = 0; i < length; i += 3)
+            for (int y = 0; y < height; y++)
             {
-                int g = inPixels[i + 2];
-                listg.Add(g);
+                for (int x = 0; x < width * 3; x += 3)
+                {
+                    int g = inPixels[y * stride + x + 2];
+                    listg.Add(g);
+                }
             }
             List<int> lt_threshold = new List<int>();
             List<int> lb_threshold = new List<int>();
