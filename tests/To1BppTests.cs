@@ -28,17 +28,18 @@ namespace Camera
         }
 
         /// <summary>
-        /// Checks a 1-bit result of the frame's size, white where the rule says and black elsewhere.
+        /// Checks a result of the frame's size and the given format, white where the rule says and
+        /// black elsewhere.
         /// </summary>
-        static void AssertMask(Bitmap mask, Func<int, int, bool> white)
+        static void AssertBlackAndWhite(Bitmap image, PixelFormat format, Func<int, int, bool> white)
         {
-            Assert.Equal(PixelFormat.Format1bppIndexed, mask.PixelFormat);
-            Assert.Equal(new Size(10, 10), mask.Size);
+            Assert.Equal(format, image.PixelFormat);
+            Assert.Equal(new Size(10, 10), image.Size);
             for (int y = 0; y < 10; y++)
             {
                 for (int x = 0; x < 10; x++)
                 {
-                    Assert.Equal(white(x, y) ? Color.White.ToArgb() : Color.Black.ToArgb(), mask.GetPixel(x, y).ToArgb());
+                    Assert.Equal(white(x, y) ? Color.White.ToArgb() : Color.Black.ToArgb(), image.GetPixel(x, y).ToArgb());
                 }
             }
         }
@@ -52,13 +53,7 @@ namespace Camera
             Assert.Same(frame, To1Bpp.OldBinaryzation(frame));
 
             Assert.Equal((40 + 200) / 2, To1Bpp.means);
-            for (int y = 0; y < 10; y++)
-            {
-                for (int x = 0; x < 10; x++)
-                {
-                    Assert.Equal(x < 4 ? Color.Black.ToArgb() : Color.White.ToArgb(), frame.GetPixel(x, y).ToArgb());
-                }
-            }
+            AssertBlackAndWhite(frame, PixelFormat.Format24bppRgb, (x, y) => x >= 4);
         }
 
         [Fact]
@@ -80,7 +75,7 @@ namespace Camera
             // Red runs from 118 to 136 along the diagonals; green and blue are 0.
             Bitmap frame = Frame((x, y) => Color.FromArgb(118 + x + y, 0, 0));
 
-            AssertMask(To1Bpp.Binaryzation(frame), (x, y) => 118 + x + y > 127);
+            AssertBlackAndWhite(To1Bpp.Binaryzation(frame), PixelFormat.Format1bppIndexed, (x, y) => 118 + x + y > 127);
         }
 
         [Fact]
@@ -93,10 +88,10 @@ namespace Camera
             // difference runs from 118 to 136.
             Bitmap second = Frame((x, y) => Color.FromArgb(138 + x + y, 140, 60));
 
-            AssertMask(To1Bpp.BinaryzationByChange(first), (x, y) => false);
-            AssertMask(To1Bpp.BinaryzationByChange(second), (x, y) => 118 + x + y > 127);
+            AssertBlackAndWhite(To1Bpp.BinaryzationByChange(first), PixelFormat.Format1bppIndexed, (x, y) => false);
+            AssertBlackAndWhite(To1Bpp.BinaryzationByChange(second), PixelFormat.Format1bppIndexed, (x, y) => 118 + x + y > 127);
             // The second frame is now the reference, so nothing has changed.
-            AssertMask(To1Bpp.BinaryzationByChange(second), (x, y) => false);
+            AssertBlackAndWhite(To1Bpp.BinaryzationByChange(second), PixelFormat.Format1bppIndexed, (x, y) => false);
         }
     }
 }
