@@ -22,7 +22,7 @@ namespace Camera
             // Assumes 3 bytes per pixel in B, G, R order; other pixel formats are indexed wrongly.
             BitmapData lData = bmp.LockBits(new Rectangle(0, 0, bmp.Width, bmp.Height), ImageLockMode.ReadWrite, bmp.PixelFormat);
             byte[] lDatas = new byte[lData.Stride * lData.Height];
-            System.Runtime.InteropServices.Marshal.Copy(lData.Scan0, lDatas, 0, lDatas.Length);
+            Marshal.Copy(lData.Scan0, lDatas, 0, lDatas.Length);
 
             int stride = lData.Stride;//= Width * PixelBit 注 ：1字节 = 8bit
             // Threshold is recomputed from the red channel of this frame before any pixel is
@@ -46,7 +46,7 @@ namespace Camera
 
                 }
             }
-            System.Runtime.InteropServices.Marshal.Copy(lDatas, 0, lData.Scan0, lDatas.Length);
+            Marshal.Copy(lDatas, 0, lData.Scan0, lDatas.Length);
             bmp.UnlockBits(lData);
             // Modifies and returns the same bitmap rather than a copy.
             return bmp;
