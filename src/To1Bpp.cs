@@ -131,7 +131,6 @@ namespace Camera
             // since there is nothing to compare yet.
             if (!DataFormatedColor)
 			{
-                 lDatasColor=new byte[data.Stride * data.Height];
                  DataFormatedColor = true;
                     lDatasColor=srcValues;
                     image1.UnlockBits(data1);
